@@ -8,8 +8,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Security.Cryptography;
 using CommonLang;
-using CommonLang.Sockets;
-using CommonLang.MPQ;
 using UnityEngine;
 using System.Linq;
 
@@ -1637,6 +1635,20 @@ public class AssetsUpdater : MonoBehaviour
 	private void ThreadVerify()
 	{
 		is_exit = false;
+		// 校验全部新增和修改的文件，失败则不写版本号
+		foreach (FileChecksum filecm in appendFilelist.Concat(changedFilelist))
+		{
+			if (!filecm.filename.EndsWith("/") && !VerifyFile(filecm))
+			{
+				AsyncDispatcher.Dispatcher(delegate()
+				{
+					error = LangManager.GetMsg(LangMsgType.INTERNAL, "assetsupdater_error_validate") + filecm.filename;
+					errorCode = ErrorCode.ErrorVerify;
+					state = State.StateFaied;
+				});
+				return;
+			}
+		}
 		// 更新版本号
 		FileStream fs = File.Open(localDir.FullName + "/version.json", FileMode.Create, FileAccess.Write);
         string s = string.Format("{{\"Version\": \"{0}\"}}", serverVersion);

@@ -1,0 +1,61 @@
+// Stand-in for CommonUI (the maker's UI library drawn by Unity): a node of the display tree.
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace CommonUI.Display
+{
+    public class DisplayNode
+    {
+        public string Name;
+        public float X, Y, Width, Height, ScaleX = 1f, ScaleY = 1f;
+        public bool Visible = true;
+        public Action<DisplayNode> OnTouchClick;
+        public DisplayNode Parent { get; private set; }
+        public readonly List<DisplayNode> Children = new List<DisplayNode>();
+
+        public virtual void AddChild(DisplayNode child)
+        {
+            child.RemoveFromParent();
+            child.Parent = this;
+            Children.Add(child);
+        }
+
+        public void RemoveChild(DisplayNode child)
+        {
+            if (Children.Remove(child)) child.Parent = null;
+        }
+
+        public void RemoveFromParent()
+        {
+            if (Parent != null) Parent.RemoveChild(this);
+        }
+
+        /// <summary>Text and image the renderer prints after type and name; null for none.</summary>
+        protected virtual string Content { get { return null; } }
+
+        /// <summary>The visible node of that name under this one, topmost (last added) first.</summary>
+        public DisplayNode FindVisible(string name)
+        {
+            for (int i = Children.Count - 1; i >= 0; i--)
+            {
+                DisplayNode c = Children[i];
+                if (!c.Visible) continue;
+                if (c.Name == name) return c;
+                DisplayNode found = c.FindVisible(name);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        internal void Render(StringBuilder sb, int depth)
+        {
+            if (!Visible) return;
+            sb.Append(' ', depth * 2).Append(GetType().Name);
+            if (!string.IsNullOrEmpty(Name)) sb.Append(' ').Append(Name);
+            if (Content != null) sb.Append(' ').Append(Content);
+            sb.Append('\n');
+            foreach (DisplayNode c in Children) c.Render(sb, depth + 1);
+        }
+    }
+}

@@ -1,0 +1,41 @@
+// Stand-in for CommonUI's rich-text layer: plain text wrapped at a width, measured with a fixed-size font.
+namespace CommonUI.Display.Text
+{
+    public enum RichTextAnchor { LEFT, CENTER, RIGHT }
+
+    public class RichTextLayer
+    {
+        public const float FONT_SIZE = 24, LINE_HEIGHT = 30;
+
+        public string Text { get; private set; }
+        public float Width { get; private set; }
+        public RichTextAnchor Anchor { get; private set; }
+
+        public void SetAnchor(RichTextAnchor anchor) { Anchor = anchor; }
+        public void SetString(string text) { Text = text; }
+        public void SetWidth(float width) { Width = width; }
+
+        /// <summary>Wrapped lines times LINE_HEIGHT: a CJK character takes FONT_SIZE, any other half of it.</summary>
+        public float ContentHeight
+        {
+            get
+            {
+                if (string.IsNullOrEmpty(Text)) return 0;
+                int lines = 0;
+                foreach (string line in Text.Split('\n'))
+                {
+                    float w = 0;
+                    int n = 1;
+                    foreach (char c in line)
+                    {
+                        float cw = c >= 0x2E80 ? FONT_SIZE : FONT_SIZE / 2;
+                        if (w + cw > Width && w > 0) { n++; w = 0; }
+                        w += cw;
+                    }
+                    lines += n;
+                }
+                return lines * LINE_HEIGHT;
+            }
+        }
+    }
+}

@@ -1,0 +1,44 @@
+// Stand-in for ZeroC Ice's runtime: the communicator, which makes proxies and object adapters and closes them all on destroy.
+using System;
+using System.Collections.Generic;
+
+namespace Ice
+{
+    public class Communicator
+    {
+        readonly List<Connection> connections = new List<Connection>();
+        readonly List<ObjectAdapter> adapters = new List<ObjectAdapter>();
+
+        /// <summary>"identity:tcp -h host -p port"; connects on the first call.</summary>
+        public ObjectPrx stringToProxy(string str)
+        {
+            int colon = str.IndexOf(':');
+            Connection con = new Connection(Endpoint(str.Substring(colon + 1), "-h"), int.Parse(Endpoint(str.Substring(colon + 1), "-p")));
+            lock (connections) connections.Add(con);
+            return new ObjectPrx { connection = con, identity = str.Substring(0, colon), facet = "" };
+        }
+
+        /// <summary>endpoints: "tcp -h host -p port".</summary>
+        public ObjectAdapter createObjectAdapterWithEndpoints(string name, string endpoints)
+        {
+            ObjectAdapter adapter = new ObjectAdapter(Endpoint(endpoints, "-h"), int.Parse(Endpoint(endpoints, "-p")));
+            lock (adapters) adapters.Add(adapter);
+            return adapter;
+        }
+
+        public void destroy()
+        {
+            lock (connections) connections.ForEach(c => c.Close());
+            lock (adapters) adapters.ForEach(a => a.Close());
+        }
+
+        /// <summary>The word after option in "tcp -h host -p port".</summary>
+        static string Endpoint(string endpoint, string option)
+        {
+            string[] words = endpoint.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            int i = Array.IndexOf(words, option);
+            if (words[0] != "tcp" || i < 0 || i + 1 == words.Length) throw new Exception("bad endpoint: " + endpoint);
+            return words[i + 1];
+        }
+    }
+}

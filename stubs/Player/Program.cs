@@ -1,0 +1,77 @@
+// Stand-in for the Unity player: builds the boot scene, runs frames, feeds stdin commands to the game and prints the stage.
+using System;
+using System.Collections.Concurrent;
+using System.Threading;
+using CommonUI.Display;
+using UnityEngine;
+
+public static class Program
+{
+    static void BootScene()
+    {
+        GameObject cam = new GameObject("Main Camera");
+        cam.AddComponent<Camera>();
+        cam.AddComponent<BlurBackground>();
+        new GameObject("login_bg").AddComponent<SpriteRenderer>();
+        new GameObject("Main").AddComponent<GameLauncher>();
+    }
+
+    static void Run(string line)
+    {
+        string[] w = line.Trim().Split(' ', 3);
+        bool ok = true;
+        switch (w[0])
+        {
+            case "tap": ok = w.Length > 1 && UIStage.Instance.Tap(w[1]); break;
+            case "type": ok = w.Length > 1 && UIStage.Instance.TypeText(w[1], w.Length > 2 ? w[2] : ""); break;
+            case "key":
+                ok = Enum.TryParse(w.Length > 1 ? w[1] : "", true, out KeyCode k) && k != KeyCode.None;
+                if (ok) Host.PressKey(k);
+                break;
+            case "pause": Host.Pause(true); break;
+            case "resume": Host.Pause(false); break;
+            case "show": break;
+            case "quit": Application.Quit(); break;
+            default: Console.WriteLine("commands: tap NAME | type NAME TEXT | key Escape | pause | resume | show | quit"); return;
+        }
+        if (!ok)
+        {
+            Console.WriteLine("> " + line + ": no such node or key");
+        }
+    }
+
+    public static void Main()
+    {
+        Host.OnRestart = BootScene;
+        BootScene();
+        ConcurrentQueue<string> commands = new ConcurrentQueue<string>();
+        new Thread(() =>
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                commands.Enqueue(line);
+            }
+        }) { IsBackground = true }.Start();
+        int showAt = -1;
+        string command;
+        while (!Host.QuitRequested)
+        {
+            if (showAt < 0 && commands.TryDequeue(out command) && command.Trim().Length > 0)
+            {
+                Console.WriteLine("> " + command);
+                Run(command);
+                showAt = Time.frameCount + 30;
+            }
+            Host.Frame();
+            if (Time.frameCount == showAt)
+            {
+                showAt = -1;
+                Console.WriteLine(UIStage.Instance.Render());
+            }
+            Thread.Sleep(33);
+        }
+        Host.Reset();
+        Environment.Exit(0);
+    }
+}
