@@ -53,22 +53,25 @@ public static class Program
                 commands.Enqueue(line);
             }
         }) { IsBackground = true }.Start();
-        int showAt = -1;
+        // The boot runs a second before the first command; each command is followed by a second of frames and the screen.
+        int next = 30;
+        bool show = false;
         string command;
         while (!Host.QuitRequested)
         {
-            if (showAt < 0 && commands.TryDequeue(out command) && command.Trim().Length > 0)
+            if (Time.frameCount >= next && show)
+            {
+                show = false;
+                Console.WriteLine(UIStage.Instance.Render());
+            }
+            if (Time.frameCount >= next && commands.TryDequeue(out command) && command.Trim().Length > 0)
             {
                 Console.WriteLine("> " + command);
                 Run(command);
-                showAt = Time.frameCount + 30;
+                next = Time.frameCount + 30;
+                show = true;
             }
             Host.Frame();
-            if (Time.frameCount == showAt)
-            {
-                showAt = -1;
-                Console.WriteLine(UIStage.Instance.Render());
-            }
             Thread.Sleep(33);
         }
         Host.Reset();

@@ -14,8 +14,6 @@ namespace UnityEngine
             c.Step();
             return c;
         }
-
-        public void StopAllCoroutines() => Host.coroutines.RemoveAll(c => c.owner == this && (c.done = true));
     }
 
     public class Coroutine
