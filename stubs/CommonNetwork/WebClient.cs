@@ -19,7 +19,7 @@ namespace CommonNetwork.Http
         public class ResponseData
         {
             public string Status;
-            public Dictionary<string, string> Params = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            public Dictionary<string, string> Params = new Dictionary<string, string>();
         }
 
         readonly Uri uri;
@@ -37,8 +37,7 @@ namespace CommonNetwork.Http
         public Stream Connect()
         {
             HttpClientHandler handler = new HttpClientHandler();
-            if (Request.OnRemoteCertificateValidation != null)
-                handler.ServerCertificateCustomValidationCallback = (msg, cert, chain, errors) => Request.OnRemoteCertificateValidation(this, cert, chain, errors);
+            handler.ServerCertificateCustomValidationCallback = (msg, cert, chain, errors) => Request.OnRemoteCertificateValidation(this, cert, chain, errors);
             client = new HttpClient(handler);
             HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, uri);
             foreach (KeyValuePair<string, string> kv in Request.Params)

@@ -14,21 +14,17 @@ namespace CommonUI.Display
         public DisplayNode Parent { get; private set; }
         public readonly List<DisplayNode> Children = new List<DisplayNode>();
 
-        public virtual void AddChild(DisplayNode child)
+        public void AddChild(DisplayNode child)
         {
             child.RemoveFromParent();
             child.Parent = this;
             Children.Add(child);
         }
 
-        public void RemoveChild(DisplayNode child)
-        {
-            if (Children.Remove(child)) child.Parent = null;
-        }
-
         public void RemoveFromParent()
         {
-            if (Parent != null) Parent.RemoveChild(this);
+            if (Parent != null) Parent.Children.Remove(this);
+            Parent = null;
         }
 
         /// <summary>Text and image the renderer prints after type and name; null for none.</summary>

@@ -1,7 +1,7 @@
 // Stand-in for CommonUI's rich-text layer: plain text wrapped at a width, measured with a fixed-size font.
 namespace CommonUI.Display.Text
 {
-    public enum RichTextAnchor { LEFT, CENTER, RIGHT }
+    public enum RichTextAnchor { CENTER }
 
     public class RichTextLayer
     {
@@ -9,9 +9,8 @@ namespace CommonUI.Display.Text
 
         public string Text { get; private set; }
         public float Width { get; private set; }
-        public RichTextAnchor Anchor { get; private set; }
 
-        public void SetAnchor(RichTextAnchor anchor) { Anchor = anchor; }
+        public void SetAnchor(RichTextAnchor anchor) { }
         public void SetString(string text) { Text = text; }
         public void SetWidth(float width) { Width = width; }
 

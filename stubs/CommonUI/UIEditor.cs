@@ -22,7 +22,6 @@ namespace CommonUI.Editor.UI
             node.Y = Number(e, "y");
             node.Width = Number(e, "width");
             node.Height = Number(e, "height");
-            node.Visible = (string)e.Attribute("visible") != "false";
             string text = (string)e.Attribute("text");
             if (text != null) type.GetProperty("Text").SetValue(node, text);
             foreach (XElement child in e.Elements()) node.AddChild(Create(child));

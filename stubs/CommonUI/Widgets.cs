@@ -55,11 +55,10 @@ namespace CommonUI.Editor.UI
 
     public class UEScrollPan : DisplayNode
     {
-        public float ContentWidth, ContentHeight;
+        public float ContentHeight;
 
         public void Initialize(float width, float height, int columns, int rows)
         {
-            ContentWidth = width;
             ContentHeight = height;
         }
     }

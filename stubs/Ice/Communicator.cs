@@ -36,9 +36,7 @@ namespace Ice
         static string Endpoint(string endpoint, string option)
         {
             string[] words = endpoint.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            int i = Array.IndexOf(words, option);
-            if (words[0] != "tcp" || i < 0 || i + 1 == words.Length) throw new Exception("bad endpoint: " + endpoint);
-            return words[i + 1];
+            return words[Array.IndexOf(words, option) + 1];
         }
     }
 }

@@ -23,14 +23,14 @@ namespace Ice
         {
             lock (this)
             {
-                if (closed) throw new ConnectionLostException("connection closed");
+                if (closed) throw new Exception("connection closed");
                 try
                 {
                     if (client == null) client = new TcpClient(host, port);
                 }
                 catch (SocketException e)
                 {
-                    throw new ConnectFailedException(host + ":" + port + ": " + e.Message);
+                    throw new Exception(host + ":" + port + ": " + e.Message);
                 }
                 try
                 {
@@ -43,7 +43,7 @@ namespace Ice
                 catch (System.Exception e) when (e is IOException || e is System.ObjectDisposedException)
                 {
                     Close();
-                    throw new ConnectionLostException(e.Message);
+                    throw new Exception(e.Message);
                 }
             }
         }

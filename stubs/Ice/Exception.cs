@@ -8,19 +8,5 @@ namespace Ice
         }
     }
 
-    public class ConnectFailedException : Exception
-    {
-        public ConnectFailedException(string message) : base(message)
-        {
-        }
-    }
-
-    public class ConnectionLostException : Exception
-    {
-        public ConnectionLostException(string message) : base(message)
-        {
-        }
-    }
-
     public delegate void ExceptionCallback(Exception ex);
 }

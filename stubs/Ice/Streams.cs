@@ -13,7 +13,7 @@ namespace Ice
         void __write(OutputStream s);
     }
 
-    public enum OperationMode { Normal, Nonmutating, Idempotent }
+    public enum OperationMode { Normal }
 
     public class OutputStream
     {

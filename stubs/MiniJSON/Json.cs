@@ -89,8 +89,6 @@ namespace MiniJSON
                     Write(w, item);
                 w.WriteEndArray();
             }
-            else if (obj is float || obj is double)
-                w.WriteNumberValue(System.Convert.ToDouble(obj));
             else
                 w.WriteNumberValue(System.Convert.ToInt64(obj));
         }

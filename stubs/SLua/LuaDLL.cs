@@ -17,7 +17,7 @@ namespace LuaInterface
 		/// (a long jump through managed frames is not safe), so pcall catches it.</summary>
 		public static void luaL_error(IntPtr l, string message)
 		{
-			SLua.LuaObject.pendingError = message ?? "error";
+			SLua.LuaObject.pendingError = message;
 		}
 	}
 }

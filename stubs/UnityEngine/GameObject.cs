@@ -44,8 +44,6 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
 
-        public override string name { get => gameObject.name; set => gameObject.name = value; }
-
         public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
 
         internal override void OnDestroyed()

@@ -3,16 +3,14 @@ namespace UnityEngine
 {
     public struct Rect
     {
-        public float x, y, width, height;
+        public float width, height;
 
-        public Rect(float x, float y, float width, float height) => (this.x, this.y, this.width, this.height) = (x, y, width, height);
+        public Rect(float x, float y, float width, float height) => (this.width, this.height) = (width, height);
     }
 
     public struct Vector2
     {
-        public float x, y;
-
-        public Vector2(float x, float y) => (this.x, this.y) = (x, y);
+        public Vector2(float x, float y) { }
     }
 
     public class Texture2D : Object

@@ -3,10 +3,8 @@ namespace UnityEngine
 {
     public class Object
     {
-        string objectName;
+        public string name;
         internal bool destroyed;
-
-        public virtual string name { get => objectName; set => objectName = value; }
 
         public static void Destroy(Object o)
         {

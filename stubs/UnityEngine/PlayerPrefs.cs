@@ -1,5 +1,4 @@
 // Stand-in for Unity's engine: PlayerPrefs, kept as JSON in <persistentDataPath>/playerprefs.json.
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -26,23 +25,15 @@ namespace UnityEngine
             }
         }
 
-        static void Change(Action<Dictionary<string, string>> change)
+        static string Get(string key) => Prefs.TryGetValue(key, out string v) ? v : null;
+
+        public static void SetString(string key, string value)
         {
-            change(Prefs);
+            Prefs[key] = value;
             Save();
         }
 
-        static string Get(string key) => Prefs.TryGetValue(key, out string v) ? v : null;
-
-        public static void SetString(string key, string value) => Change(p => p[key] = value);
-        public static void SetInt(string key, int value) => SetString(key, value.ToString(CultureInfo.InvariantCulture));
-        public static void SetFloat(string key, float value) => SetString(key, value.ToString("R", CultureInfo.InvariantCulture));
-        public static string GetString(string key, string def = "") => Get(key) ?? def;
         public static int GetInt(string key, int def = 0) => int.TryParse(Get(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out int v) ? v : def;
-        public static float GetFloat(string key, float def = 0) => float.TryParse(Get(key), NumberStyles.Float, CultureInfo.InvariantCulture, out float v) ? v : def;
-        public static bool HasKey(string key) => Prefs.ContainsKey(key);
-        public static void DeleteKey(string key) => Change(p => p.Remove(key));
-        public static void DeleteAll() => Change(p => p.Clear());
-        public static void Save() => File.WriteAllText(Path.Combine(Application.persistentDataPath, "playerprefs.json"), JsonSerializer.Serialize(Prefs));
+        static void Save() => File.WriteAllText(Path.Combine(Application.persistentDataPath, "playerprefs.json"), JsonSerializer.Serialize(Prefs));
     }
 }

@@ -16,7 +16,6 @@ namespace UnityEngine
         readonly Task task;
 
         public string text { get; private set; }
-        public byte[] bytes { get; private set; }
         public string error { get; private set; }
         public Dictionary<string, string> responseHeaders { get; private set; }
         public bool isDone => task.IsCompleted;
@@ -34,9 +33,8 @@ namespace UnityEngine
                 using (HttpResponseMessage r = form == null ? await http.GetAsync(url, cancel.Token)
                     : await http.PostAsync(url, new FormUrlEncodedContent(form.fields), cancel.Token))
                 {
-                    bytes = await r.Content.ReadAsByteArrayAsync();
-                    text = Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF');
-                    responseHeaders = r.Headers.Concat(r.Content.Headers).ToDictionary(h => h.Key.ToUpperInvariant(), h => string.Join(", ", h.Value));
+                    text = Encoding.UTF8.GetString(await r.Content.ReadAsByteArrayAsync()).TrimStart('\uFEFF');
+                    responseHeaders = r.Headers.Concat(r.Content.Headers).ToDictionary(h => h.Key, h => string.Join(", ", h.Value));
                     error = r.IsSuccessStatusCode ? null : (int)r.StatusCode + " " + r.ReasonPhrase;
                 }
             }
@@ -44,7 +42,6 @@ namespace UnityEngine
             {
                 error = e.Message;
                 text = "";
-                bytes = new byte[0];
             }
         }
 
