@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 public static class UIUtils
 {
     /// <summary>
-    /// Notice HTML to the rich-text layer's plain lines: line breaks and &lt;br&gt;/&lt;p&gt; become "\n",
+    /// Notice HTML to the rich-text layer's plain lines: line breaks, &lt;br&gt; and &lt;/p&gt; become "\n",
     /// other tags are dropped and entities decoded. "a&lt;br/&gt;&lt;b&gt;b&lt;/b&gt;" gives "a\nb".
     /// </summary>
     public static string FormatHtmlText(string html)

@@ -541,8 +541,8 @@ public class AssetsUpdater : MonoBehaviour
 		}
 		catch (Exception ex)
 		{
-			// A scan failure is reported on the main thread, but the caller still goes on with a
-			// partial dictionary.
+			// A scan failure is reported on the main thread and stops the check.
+			is_exit = true;
 			AsyncDispatcher.Dispatcher(delegate()
 			{
 				error = LangManager.GetMsg(LangMsgType.INTERNAL, "assetsupdater_fail_scan") + ex.Message;
@@ -578,8 +578,8 @@ public class AssetsUpdater : MonoBehaviour
 
     bool assetsOutOfDate()
     {
-        // Stored lists are used only when an exported version exists and the streaming assets path
-        // gave a base directory.
+        // The stored lists are out of date only when the build carries an exported version but the
+        // streaming assets path gave no base directory.
         if (string.IsNullOrEmpty(AssetsExporter.exportedAssetsVersion))
         {
             return false;
@@ -700,6 +700,10 @@ public class AssetsUpdater : MonoBehaviour
                 fileDict = new Dictionary<string, FileChecksum>();
             }
             DirWalk(localDir, fileDict, false, string.Empty);
+            if (is_exit)
+            {
+                return;
+            }
             // The rebuilt list is saved at once, so the next start can skip the full scan.
             SaveFilelist(fileDict.Values.ToList());
         }
@@ -780,6 +784,7 @@ public class AssetsUpdater : MonoBehaviour
             if (versionInfo == null)
             {
                 error = LangManager.GetMsg(LangMsgType.INTERNAL, "assetsupdater_net_exp");
+                errorCode = ErrorCode.ErrorServer;
                 state = State.StateFaied;
                 yield break;
             }

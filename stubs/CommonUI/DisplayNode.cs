@@ -31,14 +31,17 @@ namespace CommonUI.Display
         protected virtual string Content { get { return null; } }
 
         /// <summary>The visible node of that name under this one, topmost (last added) first.</summary>
-        public DisplayNode FindVisible(string name)
+        public DisplayNode FindVisible(string name) { return Find(name, true); }
+
+        /// <summary>The node of that name under this one, topmost (last added) first; visibleOnly skips hidden nodes and what they hold.</summary>
+        protected DisplayNode Find(string name, bool visibleOnly)
         {
             for (int i = Children.Count - 1; i >= 0; i--)
             {
                 DisplayNode c = Children[i];
-                if (!c.Visible) continue;
+                if (visibleOnly && !c.Visible) continue;
                 if (c.Name == name) return c;
-                DisplayNode found = c.FindVisible(name);
+                DisplayNode found = c.Find(name, visibleOnly);
                 if (found != null) return found;
             }
             return null;

@@ -5,14 +5,14 @@ namespace CommonUI.Display.Text
 
     public class RichTextLayer
     {
-        public const float FONT_SIZE = 24, LINE_HEIGHT = 30;
+        const float FONT_SIZE = 24, LINE_HEIGHT = 30;
 
         public string Text { get; private set; }
-        public float Width { get; private set; }
+        float width;
 
         public void SetAnchor(RichTextAnchor anchor) { }
         public void SetString(string text) { Text = text; }
-        public void SetWidth(float width) { Width = width; }
+        public void SetWidth(float width) { this.width = width; }
 
         /// <summary>Wrapped lines times LINE_HEIGHT: a CJK character takes FONT_SIZE, any other half of it.</summary>
         public float ContentHeight
@@ -28,7 +28,7 @@ namespace CommonUI.Display.Text
                     foreach (char c in line)
                     {
                         float cw = c >= 0x2E80 ? FONT_SIZE : FONT_SIZE / 2;
-                        if (w + cw > Width && w > 0) { n++; w = 0; }
+                        if (w + cw > width && w > 0) { n++; w = 0; }
                         w += cw;
                     }
                     lines += n;

@@ -1,5 +1,4 @@
 // Stand-in for CommonUI's editor widgets (the maker's UI library drawn by Unity): plain nodes with text or an image index.
-using System.Collections.Generic;
 using CommonUI.Display;
 using CommonUI.Display.Text;
 
@@ -14,17 +13,7 @@ namespace CommonUI.Editor.UI
         public UnityEngine.Rect Bounds { get { return new UnityEngine.Rect(0, 0, Width, Height); } }
 
         /// <summary>The descendant of that name, visible or not; null when there is none.</summary>
-        public DisplayNode GetUI(string name)
-        {
-            Stack<DisplayNode> todo = new Stack<DisplayNode>(Children);
-            while (todo.Count > 0)
-            {
-                DisplayNode n = todo.Pop();
-                if (n.Name == name) return n;
-                foreach (DisplayNode c in n.Children) todo.Push(c);
-            }
-            return null;
-        }
+        public DisplayNode GetUI(string name) { return Find(name, false); }
     }
 
     public class UELabel : DisplayNode

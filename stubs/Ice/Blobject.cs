@@ -9,7 +9,6 @@ namespace Ice
 
     public class Current
     {
-        public string id;
         public string facet;
         public string operation;
         /// <summary>The connection the call came on.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for ZeroC Ice's runtime: the communicator, which makes proxies and object adapters and closes them all on destroy.
+// Stand-in for ZeroC Ice's runtime: the communicator, which makes proxies and object adapters and closes its connections on destroy.
 using System;
 using System.Collections.Generic;
 
@@ -7,7 +7,6 @@ namespace Ice
     public class Communicator
     {
         readonly List<Connection> connections = new List<Connection>();
-        readonly List<ObjectAdapter> adapters = new List<ObjectAdapter>();
 
         /// <summary>"identity:tcp -h host -p port"; connects on the first call.</summary>
         public ObjectPrx stringToProxy(string str)
@@ -21,15 +20,12 @@ namespace Ice
         /// <summary>endpoints: "tcp -h host -p port".</summary>
         public ObjectAdapter createObjectAdapterWithEndpoints(string name, string endpoints)
         {
-            ObjectAdapter adapter = new ObjectAdapter(Endpoint(endpoints, "-h"), int.Parse(Endpoint(endpoints, "-p")));
-            lock (adapters) adapters.Add(adapter);
-            return adapter;
+            return new ObjectAdapter(Endpoint(endpoints, "-h"), int.Parse(Endpoint(endpoints, "-p")));
         }
 
         public void destroy()
         {
             lock (connections) connections.ForEach(c => c.Close());
-            lock (adapters) adapters.ForEach(a => a.Close());
         }
 
         /// <summary>The word after option in "tcp -h host -p port".</summary>

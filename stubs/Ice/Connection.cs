@@ -9,7 +9,7 @@ namespace Ice
     {
         readonly string host;
         readonly int port;
-        TcpClient client;
+        readonly TcpClient client = new TcpClient(); // made here, so a Close during the first call's connect closes it too
         bool closed;
 
         internal Connection(string host, int port)
@@ -18,7 +18,7 @@ namespace Ice
             this.port = port;
         }
 
-        /// <summary>One request, one reply; calls on the same connection wait for each other.</summary>
+        /// <summary>One request, one reply; calls on the same connection wait for each other. Any failure closes the connection.</summary>
         internal byte[] Invoke(byte[] request)
         {
             lock (this)
@@ -26,24 +26,17 @@ namespace Ice
                 if (closed) throw new Exception("connection closed");
                 try
                 {
-                    if (client == null) client = new TcpClient(host, port);
-                }
-                catch (SocketException e)
-                {
-                    throw new Exception(host + ":" + port + ": " + e.Message);
-                }
-                try
-                {
+                    if (!client.Connected) client.Connect(host, port);
                     NetworkStream stream = client.GetStream();
                     WriteFrame(stream, request);
                     byte[] reply = ReadFrame(stream);
                     if (reply == null) throw new IOException("closed by the server");
                     return reply;
                 }
-                catch (System.Exception e) when (e is IOException || e is System.ObjectDisposedException)
+                catch (System.Exception e) when (e is IOException || e is SocketException || e is System.ObjectDisposedException)
                 {
                     Close();
-                    throw new Exception(e.Message);
+                    throw new Exception(host + ":" + port + ": " + e.Message);
                 }
             }
         }
@@ -52,7 +45,7 @@ namespace Ice
         internal void Close()
         {
             closed = true;
-            if (client != null) client.Dispose();
+            client.Dispose();
         }
 
         internal static void WriteFrame(Stream s, byte[] message)

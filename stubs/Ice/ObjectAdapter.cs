@@ -28,15 +28,10 @@ namespace Ice
             {
                 while (true)
                 {
-                    TcpClient client = await listener.AcceptTcpClientAsync(); // throws, ending the loop, once Close stops the listener
+                    TcpClient client = await listener.AcceptTcpClientAsync();
                     _ = Task.Run(() => Serve(client));
                 }
             });
-        }
-
-        internal void Close()
-        {
-            listener.Stop();
         }
 
         /// <summary>Each request: identity, facet, operation, mode, in-params; each reply: ok, out-params (the error text when not ok).</summary>
@@ -48,15 +43,15 @@ namespace Ice
                 while ((frame = Connection.ReadFrame(client.GetStream())) != null)
                 {
                     InputStream request = new InputStream(frame);
-                    Current current = new Current { id = request.readString(), facet = request.readString(), operation = request.readString() };
+                    string id = request.readString();
+                    Current current = new Current { facet = request.readString(), operation = request.readString(), con = client };
                     request.readByte(); // mode
-                    current.con = client;
                     byte[] inParams = request.readBlob(request.readSize()), outParams;
                     bool ok = false;
                     Blobject servant;
                     try
                     {
-                        if (!servants.TryGetValue(current.id, out servant)) throw new Exception("no object " + current.id);
+                        if (!servants.TryGetValue(id, out servant)) throw new Exception("no object " + id);
                         ok = servant.ice_invoke(inParams, out outParams, current);
                     }
                     catch (System.Exception e)

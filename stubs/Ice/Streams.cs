@@ -42,7 +42,7 @@ namespace Ice
             writeBlob(b);
         }
 
-        public void writeBlob(byte[] v) { buf.Write(v, 0, v.Length); }
+        internal void writeBlob(byte[] v) { buf.Write(v, 0, v.Length); }
 
         public void writeSeq<T>(T[] v) where T : IStreamable
         {
@@ -77,7 +77,7 @@ namespace Ice
 
         public string readString() { return Encoding.UTF8.GetString(readBlob(readSize())); }
 
-        public byte[] readBlob(int n)
+        internal byte[] readBlob(int n)
         {
             byte[] b = data.AsSpan(pos, n).ToArray();
             pos += n;

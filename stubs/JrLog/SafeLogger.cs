@@ -3,20 +3,11 @@ using System;
 
 namespace JrLog
 {
+    // Console writes are synchronized, so any thread may call these.
     public static class SafeLogger
     {
-        static readonly object sync = new object();
-
-        public static void Log(object msg) { Write("[Log] ", msg); }
-        public static void LogWarning(object msg) { Write("[Warning] ", msg); }
-        public static void LogError(object msg) { Write("[Error] ", msg); }
-
-        static void Write(string level, object msg)
-        {
-            lock (sync)
-            {
-                Console.WriteLine(level + msg);
-            }
-        }
+        public static void Log(object msg) { Console.WriteLine("[Log] " + msg); }
+        public static void LogWarning(object msg) { Console.WriteLine("[Warning] " + msg); }
+        public static void LogError(object msg) { Console.WriteLine("[Error] " + msg); }
     }
 }

@@ -89,6 +89,8 @@ namespace MiniJSON
                     Write(w, item);
                 w.WriteEndArray();
             }
+            else if (obj is double || obj is float || obj is decimal)
+                w.WriteNumberValue(System.Convert.ToDouble(obj));
             else
                 w.WriteNumberValue(System.Convert.ToInt64(obj));
         }

@@ -120,8 +120,8 @@ namespace SLua
 			if (o == null) L.PushNil();
 			else if (o is bool) L.PushBoolean((bool)o);
 			else if (o is string) L.PushString((string)o);
-			else if (o is float || o is double || o is decimal) L.PushNumber(Convert.ToDouble(o));
-			else if (o is Enum || o.GetType().IsPrimitive && !(o is char || o is IntPtr)) L.PushInteger(Convert.ToInt64(o));
+			else if (o is float || o is double) L.PushNumber(Convert.ToDouble(o));
+			else if (o is Enum || o.GetType().IsPrimitive) L.PushInteger(Convert.ToInt64(o));
 			else if (o is LuaRef) L.RawGetInteger(LuaRegistry.Index, ((LuaRef)o).reference);
 			else
 			{
@@ -137,12 +137,10 @@ namespace SLua
 			}
 		}
 
-		/// <summary>The C# object in a userdata made by push, else null.</summary>
+		/// <summary>The C# object in a userdata (push makes them all), else null.</summary>
 		internal static object target(Lua L, int i)
 		{
-			if (L.Type(i) != LuaType.UserData || L.GetMetaField(i, "__cs") == LuaType.Nil) return null;
-			L.Pop(1);
-			return GCHandle.FromIntPtr(Marshal.ReadIntPtr(L.ToUserData(i))).Target;
+			return L.Type(i) == LuaType.UserData ? GCHandle.FromIntPtr(Marshal.ReadIntPtr(L.ToUserData(i))).Target : null;
 		}
 
 		/// <summary>The Lua value at i as the wanted type (object: as it comes).</summary>

@@ -17,12 +17,6 @@ namespace SLua
 			L.PushCopy(i);
 			reference = L.Ref(LuaRegistry.Index);
 		}
-
-		internal Lua lua()
-		{
-			if (state.lua == null) throw new ObjectDisposedException("LuaState");
-			return state.lua;
-		}
 	}
 
 	public class LuaTable : LuaRef
@@ -33,7 +27,7 @@ namespace SLua
 		{
 			get
 			{
-				Lua L = lua();
+				Lua L = state.lua;
 				L.RawGetInteger(LuaRegistry.Index, reference);
 				L.GetField(-1, key);
 				object v = LuaObject.toCs(L, -1, typeof(object));
@@ -42,7 +36,7 @@ namespace SLua
 			}
 			set
 			{
-				Lua L = lua();
+				Lua L = state.lua;
 				L.RawGetInteger(LuaRegistry.Index, reference);
 				LuaObject.push(L, value);
 				L.SetField(-2, key);
@@ -68,7 +62,7 @@ namespace SLua
 
 		internal object invoke(Type want, object[] args)
 		{
-			Lua L = lua();
+			Lua L = state.lua;
 			int top = L.GetTop();
 			L.RawGetInteger(LuaRegistry.Index, reference);
 			foreach (object a in args) LuaObject.push(L, a);

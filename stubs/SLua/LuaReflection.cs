@@ -18,7 +18,7 @@ namespace SLua
 			public Type type;
 		}
 
-		static readonly Dictionary<(Type, string, bool), LuaCSFunction> methods = new Dictionary<(Type, string, bool), LuaCSFunction>();
+		static readonly Dictionary<(Type, string, BindingFlags), LuaCSFunction> methods = new Dictionary<(Type, string, BindingFlags), LuaCSFunction>();
 
 		internal static void makeMeta(Lua L, Type t)
 		{
@@ -35,12 +35,8 @@ namespace SLua
 		/// <summary>Members every object metatable has (the table on the top).</summary>
 		internal static void baseMeta(Lua L)
 		{
-			L.PushBoolean(true);
-			L.SetField(-2, "__cs");
 			LuaObject.pushFunction(L, Gc);
 			L.SetField(-2, "__gc");
-			LuaObject.pushFunction(L, Eq);
-			L.SetField(-2, "__eq");
 		}
 
 		internal static int GetClass(IntPtr l)
@@ -80,9 +76,10 @@ namespace SLua
 			string k = L.ToString(2, false);
 			PropertyInfo p = property(t, k, bf);
 			FieldInfo f = t.GetField(k, bf);
+			LuaCSFunction m;
 			if (p != null) LuaObject.push(L, p.GetValue(o));
 			else if (f != null) LuaObject.push(L, f.GetValue(o));
-			else if (t.GetMethods(bf).Any(m => m.Name == k)) LuaObject.pushFunction(L, method(t, k, o == null));
+			else if ((m = method(t, k, bf)) != null) LuaObject.pushFunction(L, m);
 			else L.PushNil();
 			return 1;
 		}
@@ -112,30 +109,32 @@ namespace SLua
 			throw new InvalidOperationException(o + " is not callable");
 		}
 
-		static LuaCSFunction method(Type t, string name, bool isStatic)
+		/// <summary>The methods named name as one Lua-callable function (cached), or null if there are none.</summary>
+		static LuaCSFunction method(Type t, string name, BindingFlags bf)
 		{
-			var key = (t, name, isStatic);
+			var key = (t, name, bf);
 			LuaCSFunction fn;
 			if (methods.TryGetValue(key, out fn)) return fn;
-			MethodBase[] ms = t.GetMethods(BindingFlags.Public | (isStatic ? BindingFlags.Static | BindingFlags.FlattenHierarchy : BindingFlags.Instance)).Where(m => m.Name == name).ToArray();
-			return methods[key] = l => invoke(Lua.FromIntPtr(l), ms, isStatic ? null : LuaObject.checkSelf(l), isStatic ? 1 : 2);
+			MethodBase[] ms = t.GetMethods(bf).Where(m => m.Name == name).ToArray();
+			bool isStatic = (bf & BindingFlags.Static) != 0;
+			return methods[key] = ms.Length == 0 ? null : (LuaCSFunction)(l => invoke(Lua.FromIntPtr(l), ms, isStatic ? null : LuaObject.checkSelf(l), isStatic ? 1 : 2));
 		}
 
-		/// <summary>Calls the first overload the Lua arguments from slot first on fit (missing ones must be optional).</summary>
+		/// <summary>Calls the first overload whose parameters the Lua arguments from slot first fit.</summary>
 		static int invoke(Lua L, MethodBase[] ms, object self, int first)
 		{
 			int n = L.GetTop() - first + 1;
-			foreach (MethodBase m in ms.OrderBy(x => x.GetParameters().Length))
+			foreach (MethodBase m in ms)
 			{
 				ParameterInfo[] ps = m.GetParameters();
-				object[] a = new object[ps.Length];
-				if (ps.Length < n || !ps.Skip(n).All(p => p.IsOptional)) continue;
+				if (ps.Length != n) continue;
+				object[] a = new object[n];
 				try
 				{
-					for (int i = 0; i < ps.Length; i++)
+					for (int i = 0; i < n; i++)
 					{
 						Type pt = ps[i].ParameterType;
-						a[i] = i < n ? LuaObject.toCs(L, first + i, pt) : ps[i].DefaultValue;
+						a[i] = LuaObject.toCs(L, first + i, pt);
 						if (a[i] == null ? pt.IsValueType && Nullable.GetUnderlyingType(pt) == null : !pt.IsInstanceOfType(a[i])) throw new InvalidCastException();
 					}
 				}
@@ -152,13 +151,6 @@ namespace SLua
 		{
 			GCHandle.FromIntPtr(Marshal.ReadIntPtr(Lua.FromIntPtr(l).ToUserData(1))).Free();
 			return 0;
-		}
-
-		static int Eq(IntPtr l)
-		{
-			Lua L = Lua.FromIntPtr(l);
-			L.PushBoolean(Equals(LuaObject.target(L, 1), LuaObject.target(L, 2)));
-			return 1;
 		}
 	}
 }

@@ -1,12 +1,9 @@
 // Stand-in for the game's server machines: runs the login server, the CDN and the game server until killed.
-using System;
-
 public static class Program
 {
     public static void Main()
     {
         StandInServer.Start();
         StandInServer.WaitForShutdown();
-        Environment.Exit(0);
     }
 }

@@ -30,10 +30,9 @@ namespace UnityEngine
         public static void SetString(string key, string value)
         {
             Prefs[key] = value;
-            Save();
+            File.WriteAllText(file, JsonSerializer.Serialize(prefs));
         }
 
         public static int GetInt(string key, int def = 0) => int.TryParse(Get(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out int v) ? v : def;
-        static void Save() => File.WriteAllText(Path.Combine(Application.persistentDataPath, "playerprefs.json"), JsonSerializer.Serialize(Prefs));
     }
 }

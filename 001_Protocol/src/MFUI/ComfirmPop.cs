@@ -6,7 +6,7 @@ namespace MFUI
 {
     /// <summary>
     /// A popup with a title, a text, OK and (optionally) Cancel. A tap closes it and calls back with ok;
-    /// Close() closes it without calling back.
+    /// Close() and Close(false) close it without calling back.
     /// </summary>
     public class ComfirmPop : MFUIFormBase
     {
@@ -41,12 +41,10 @@ namespace MFUI
             MFUIFormManager.Instance.AddUIToStage(this);
         }
 
-        /// <summary>Closes; with notify the callback hears false, as from Cancel.</summary>
+        /// <summary>StateLogin.OnExit's Close(false): closes without calling back, as Close() does.</summary>
         public void Close(bool notify)
         {
-            if (IsDispose) return;
             Close();
-            if (notify && callback != null) callback(false);
         }
 
         void Answer(bool ok)
