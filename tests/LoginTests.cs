@@ -87,6 +87,7 @@ public class LoginTests
         string[] signed = null;
         MFSDKWrapper.Instance.onLoginSuccess = (u, s, t) => signed = new[] { u, s, t };
         MFSDKWrapper.Instance.Login();
+        Assert.True(TestHost.RunUntil(() => signed != null));
         Reply r = Run((ok, fail) => LoginHttpAgent.Login(signed[0], signed[1], signed[2], ok, fail));
         Assert.Null(r.Fail);
         Assert.Equal(signed[0], r.Account);

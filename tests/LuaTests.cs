@@ -23,13 +23,18 @@ local r = { channel = w.Channel, name = w:getChannelName(), calls = 0 }
 local function f(user, sign, time) r.calls = r.calls + 1 r.user = user end
 w.onLoginSuccess = f
 w:Login()
-w.onLoginSuccess = nil
-w.onLoginSuccess = { '+=', f }
-w:Login()
-w.onLoginSuccess = { '-=', f }
-w:Login()
+function r.again()
+  w.onLoginSuccess = nil
+  w.onLoginSuccess = { '+=', f }
+  w:Login()
+end
+function r.remove() w.onLoginSuccess = { '-=', f } end
 r.announce = require('script.State.StateLogin.AnnounceUI')
 return r");
+        Assert.True(TestHost.RunUntil(() => (long)r["calls"] == 1));
+        ((LuaFunction)r["again"]).call();
+        Assert.True(TestHost.RunUntil(() => (long)r["calls"] == 2));
+        ((LuaFunction)r["remove"]).call();
         Assert.Equal(1L, r["channel"]);
         Assert.Equal("mf", r["name"]);
         Assert.Equal(2L, r["calls"]);

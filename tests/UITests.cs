@@ -60,7 +60,7 @@ public class UITests
         Open("player1");
         UEScrollPan pan = (UEScrollPan)Node("scl_gonggao");
         // two one-line notices (30 high): title, content, title, content
-        UETextBoxHtml[] boxes = pan.Children.Cast<UETextBoxHtml>().Take(4).ToArray();
+        UETextBoxHtml[] boxes = pan.Children.Cast<UETextBoxHtml>().ToArray();
         Assert.Equal(new float[] { 10, 50, 90, 130 }, boxes.Select(b => b.Y));
         Assert.DoesNotContain("<font", boxes[1].RichTextLayer.Text);
         Assert.Equal(Math.Max(160, pan.Height) + 20, pan.ContentHeight);

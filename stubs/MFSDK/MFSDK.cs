@@ -1,5 +1,6 @@
 // Stand-in for the platform's sign-in and billing SDK (MFSDK): signs in locally, billing never pays.
 using System;
+using System.Collections;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Security.Cryptography;
@@ -9,7 +10,8 @@ using UnityEngine;
 /// <summary>
 /// Signs in the user named by MFSDK_USER (default player1); an account switch signs in MFSDK_SWITCH_USER
 /// (default that user with "_2"). sign = lowercase hex MD5 of user + time + AppKey, time in Unix seconds.
-/// Outcomes are handed back to the wrapper at once: calls come on the main thread.
+/// Sign-in and switch outcomes are handed back to the wrapper as the SDK does: later, on the main thread,
+/// about half a second after the call on the engine's clock.
 /// </summary>
 public class MFSDK : SDKInterface
 {
@@ -38,13 +40,24 @@ public class MFSDK : SDKInterface
         return new LoginResultBrief { username = user, sign = sign, time = time };
     }
 
+    static IEnumerator Later(Action answer)
+    {
+        float at = Time.realtimeSinceStartup + 0.5f;
+        while (Time.realtimeSinceStartup < at) yield return null;
+        answer();
+    }
+
     public override void Init() { wrapper.OnInitSuccess(); }
-    public override void Login(string customType) { LoginResultBrief r = SignIn(); wrapper.OnLoginSuccess(r.username, r.sign, r.time); }
+
+    public override void Login(string customType)
+    {
+        UnitySingleton.Instance.StartCoroutine(Later(() => { LoginResultBrief r = SignIn(); wrapper.OnLoginSuccess(r.username, r.sign, r.time); }));
+    }
 
     public override void SwitchAccount()
     {
         user = Environment.GetEnvironmentVariable("MFSDK_SWITCH_USER") ?? (Environment.GetEnvironmentVariable("MFSDK_USER") ?? "player1") + "_2";
-        wrapper.OnSwitchAccount(SignIn());
+        UnitySingleton.Instance.StartCoroutine(Later(() => wrapper.OnSwitchAccount(SignIn())));
     }
 
     public override void Logout() { wrapper.OnLogout(); }
