@@ -1,8 +1,10 @@
 // Login protocol (J3, J4, J5, J6, J8, J16) through LoginHttpAgent against the stand-in login server.
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading.Tasks;
 using com.XSanGo.Protocol;
 using Xunit;
 using XSanGo.Protocol;
@@ -22,6 +24,16 @@ public class LoginTests
         TestHost.EnsureServer();
         if (MFSDKWrapper.Instance == null) MFSDKWrapper.CreateInstance();
     }
+
+    // A server answering every request with 200 and a body that is not a JSON object.
+    static readonly Lazy<string> NotJson = new Lazy<string>(() =>
+    {
+        HttpListener l = new HttpListener();
+        l.Prefixes.Add("http://127.0.0.1:8602/");
+        l.Start();
+        Task.Run(async () => { while (true) (await l.GetContextAsync()).Response.Close(Encoding.UTF8.GetBytes("<html>busy</html>"), false); });
+        return "http://127.0.0.1:8602/";
+    });
 
     static NoticeData Notices()
     {
@@ -151,6 +163,12 @@ public class LoginTests
         Assert.True(cleared);
         Assert.Null(LoginSession.Instance.LoginSessionID);
         Assert.Null(LoginSession.Instance.ServerList);
+
+        // a reply that is not a JSON object fails select and login
+        LoginHttpAgent.LoginUrl = NotJson.Value;
+        Assert.Null(Select(1, r.Session, out failed));
+        Assert.Equal(LangManager.GetMsg(LangMsgType.Network, "network_17"), failed);
+        Assert.Equal(LangManager.GetMsg(LangMsgType.Network, "network_15"), Login("player8").Fail);
     }
 
     [Fact]
@@ -161,6 +179,10 @@ public class LoginTests
         Assert.Equal("no", err.ErrorMsg);
         Assert.Null(err.Account);
         Assert.False(err.active);
+
+        LoginResponse old = LoginResponse.ParseFromJson("{\"errorMsg\":\"\",\"account\":\"a\",\"sessionId\":\"s\",\"announcement\":\"\",\"serverList\":{\"lastLogin\":[{\"id\":3}],\"totalList\":[{\"id\":1},{\"id\":3}]}}");
+        Assert.Equal(3, old.LastLoginedServers[0].ID);
+        Assert.Equal(2, old.TotalServerList.Count);
 
         SelectResponse sel = SelectResponse.ParseFromJsonMini("{}");
         Assert.False(sel.Success);

@@ -85,6 +85,9 @@ public class UITests
         Stage.Tap("cav_qubeijing");
         Stage.Tap("btn_server_2");
         Assert.Equal(14, ((UEImageBox)Node("img_xin")).ImageIndex);
+        Stage.Tap("cav_qubeijing");
+        Stage.Tap("btn_server_1");
+        Assert.Null(Node("img_xin"));
 
         // logout empties the labels; then the server field restarts the SDK login
         MFSDKWrapper.Instance.Logout();

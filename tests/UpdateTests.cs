@@ -95,6 +95,8 @@ public class UpdateTests : IDisposable
         string md5 = sum.Split("\"data/notice.txt\",\"")[1].Substring(0, 32);
         string badMd5 = CdnCase("badmd5", "filelist.sum", sum.Replace(md5, new string('0', 32)));
         Assert.Equal(AssetsUpdater.ErrorCode.ErrorVerify, Update(badMd5, TempDir()).errorCode);
+        string badLength = CdnCase("badlength", "filelist.sum", sum.Replace(",198,147,", ",198,140,"));
+        Assert.Equal(AssetsUpdater.ErrorCode.ErrorUnknown, Update(badLength, TempDir()).errorCode);
         // A file spoilt on disk after its download fails the final verification.
         AssetsUpdater u = Update(Cdn, TempDir(), v => File.AppendAllText(Path.Combine(v.localDir.FullName, "data/notice.txt"), "x"));
         Assert.Equal(AssetsUpdater.ErrorCode.ErrorVerify, u.errorCode);

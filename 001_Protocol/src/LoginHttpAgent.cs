@@ -161,10 +161,10 @@ public class LoginHttpAgent
         {
             yield return www;
             loading.Stop();
-            // On a transport error only a log is written; callback is never called in that case.
             if (www.error != null)
             {
                 Debuger.Log("error:" + www.error);
+                if (callback != null) callback(false, LangManager.GetMsg(LangMsgType.Network, "network_14"));
             }
             else
             {
@@ -172,8 +172,9 @@ public class LoginHttpAgent
                 var jsonParsed = MiniJSON.Json.Deserialize(www.text) as Dictionary<string, object>;
                 object msg = null;
                 // Any errorMsg value, even empty, counts as failure; only its absence means
-                // success.
-                jsonParsed.TryGetValue("errorMsg", out msg);
+                // success. A body that is not a JSON object fails too.
+                if (jsonParsed == null) msg = LangManager.GetMsg(LangMsgType.Network, "network_14");
+                else jsonParsed.TryGetValue("errorMsg", out msg);
                 if (msg != null)
                 {
                     if (callback != null) callback(false,msg.ToString());
@@ -231,14 +232,14 @@ public class LoginHttpAgent
                     
                     // Token "timeout" means the session expired; the login session is cleared so
                     // the player logs in again.
-                    if (res.Token == "timeout")
+                    if (res != null && res.Token == "timeout")
                     {
                         onFail(LangManager.GetMsg(LangMsgType.Network, "network_16"));
                         LoginSession.Instance.Clear();
                     }
                     else
                     {
-                        onFail(LangManager.GetMsg(LangMsgType.Network,"network_17") + res.Token);
+                        onFail(LangManager.GetMsg(LangMsgType.Network,"network_17") + (res == null ? string.Empty : res.Token));
                     }
 				}
 				else

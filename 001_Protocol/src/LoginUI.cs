@@ -347,15 +347,14 @@ public class LoginUI : MFUIFormBase
         AssetsVersionChecker.checkVersion(true);
         
         // When there is no login URL, or it points at a .txt file, notices are fetched again first
-        // and the login request is sent only after they arrive; if that fetch fails, Login is
-        // never called.
+        // and the login request is sent after they arrive, or after that fetch fails.
         if (LoginHttpAgent.LoginUrl == null || LoginHttpAgent.LoginUrl.IndexOf(".txt") != -1)
         {
             LoginHttpAgent.GetNotices((NoticeData content) => {
                 UpdateNotice(content);
                 LoginHttpAgent.Login(username, sign, time, OnLoginSuc, OnLoginFail);
             }
-            , (string err) => { });
+            , (string err) => { LoginHttpAgent.Login(username, sign, time, OnLoginSuc, OnLoginFail); });
         }
         else {
             LoginHttpAgent.Login(username, sign, time, OnLoginSuc, OnLoginFail);
@@ -455,6 +454,7 @@ public class LoginUI : MFUIFormBase
             string strNum = mCurrServer.showId < 10 ? "0" + mCurrServer.showId : string.Empty + mCurrServer.showId;
             mLblServerArea.Text = strNum + LangManager.GetMsg(LangMsgType.Butt, "state_582");
             mLblServerName.Text = mCurrServer.Name;
+            mImgState.Visible = false;
             GetServerStateIcon(mCurrServer.State, mImgState);
         }
     }

@@ -1157,14 +1157,15 @@ public class AssetsUpdater : MonoBehaviour
 				string content_length;
                 if (http.Response.Params.TryGetValue("Content-Length", out content_length))
 				{
-					// A full response whose length differs from the list entry stops the update
-					// after this file, because the result could not match the expected size.
+					// A full response whose length differs from the list entry fails the update,
+					// because the result could not match the expected size.
 					int length = int.Parse(content_length);
 					if (length != filecm.downloadsize)
 					{
 						downloadList.Remove(downloadInfo.filename);
                         is_exit = true;
                         SafeLogger.LogError("Invalid Content Length " + downloadInfo.filename + ":" + length);
+                        throw new AssetsUpdaterException("Invalid Content Length " + length);
 					}
 				}
 			}

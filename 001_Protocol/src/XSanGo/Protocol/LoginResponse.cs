@@ -40,14 +40,14 @@ public class LoginResponse
 		var serverList = dic["serverList"] as Dictionary<string, object>;
 		if (serverList!=null)
 		{
-			var lastLogins = serverList["lastLogin"] as List<Dictionary<string, object>>;
-			var totals = serverList["totalList"] as List<Dictionary<string, object>>;
+			var lastLogins = serverList["lastLogin"] as List<object>;
+			var totals = serverList["totalList"] as List<object>;
 			if (lastLogins != null)
 			{
 				result.LastLoginedServers = new List<ServerInfo>();
 				for (int i = 0; i < lastLogins.Count; i++)
 				{
-					result.LastLoginedServers.Add(parseServerInfo(lastLogins[i]));
+					result.LastLoginedServers.Add(parseServerInfo(lastLogins[i] as Dictionary<string, object>));
 				}
 			}
 			if (totals != null)
@@ -55,7 +55,7 @@ public class LoginResponse
 				result.TotalServerList = new List<ServerInfo>();
 				for (int i = 0; i < totals.Count; i++)
 				{
-					result.TotalServerList.Add(parseServerInfo(totals[i]));
+					result.TotalServerList.Add(parseServerInfo(totals[i] as Dictionary<string, object>));
 				}
 			}
 		}
@@ -64,11 +64,12 @@ public class LoginResponse
 
 	/// <summary>
 	/// Returns an object holding only ErrorMsg when the server sent one; a missing field becomes
-	/// empty or false.
+	/// empty or false. A body that is not a JSON object gives null.
 	/// </summary>
 	public static LoginResponse ParseFromJsonMini(string json)
 	{
 		var dic = Json.Deserialize(json) as Dictionary<string, object>;
+		if (dic == null) return null;
 		LoginResponse result = new LoginResponse();
 
 		object errorMsg = null;

@@ -17,7 +17,7 @@ namespace XSanGo.Protocol
             return result;
         }
         /// <summary>
-        /// Missing fields leave Success false and Token null.
+        /// Missing fields leave Success false and Token null; a body that is not a JSON object gives null.
         /// </summary>
         public static SelectResponse ParseFromJsonMini(string json)
         {
@@ -25,6 +25,7 @@ namespace XSanGo.Protocol
             var result = new SelectResponse();
 
             var oDicData = oObj as Dictionary<string, object>;
+            if (oDicData == null) return null;
             object success = null;
             object token = null;
             oDicData.TryGetValue("success", out success);
