@@ -1120,12 +1120,12 @@ public class AssetsUpdater : MonoBehaviour
                         // Splits "start-end/total" into its numbers. Values are parsed as int, so
                         // ranges past int.MaxValue throw.
                         tokens = tokens[1].Split("-/".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                        int startPosition1 = int.Parse(tokens[0]);
-                        int endPosition = int.Parse(tokens[1]);
+                        int rangeStart = int.Parse(tokens[0]);
+                        int rangeEnd = int.Parse(tokens[1]);
                         // The resumed range must start where the local file ends and end at
                         // downloadsize - 1. For example, 4000 bytes on disk of a 10000-byte file
                         // needs "bytes 4000-9999/10000"; any other span discards the partial file.
-                        if (startPosition1 != startPosition || endPosition != filecm.downloadsize - 1)
+                        if (rangeStart != startPosition || rangeEnd != filecm.downloadsize - 1)
                         {
                             startPosition = 0;
                         }

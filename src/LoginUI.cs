@@ -308,7 +308,7 @@ public class LoginUI : MFUIFormBase
     }
 
     /// <summary>
-    /// 适配有齐凉海
+    /// 适配刘海屏
     /// </summary>
     UECanvas cavLogo;
     /// <summary>
@@ -563,9 +563,9 @@ public class StateLogin : ScreenView
 
         var backobj = GameObject.Find("login_bg");
         Texture2D tex = BgStretch.LoadImg("login_bg.jpg");
-        SpriteRenderer rander=backobj.GetComponent<SpriteRenderer>();
+        SpriteRenderer spriteRenderer=backobj.GetComponent<SpriteRenderer>();
         Sprite sprite=Sprite.Create(tex,new Rect(0,0,tex.width,tex.height),new Vector2(0.5f,0.5f));
-        rander.sprite = sprite;
+        spriteRenderer.sprite = sprite;
 
         //musicmgr init
         MusicMgr.Instance.SetBgMusicOnOff(SettingData.Instance.BackgroundSound);

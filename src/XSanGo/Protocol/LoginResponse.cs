@@ -109,9 +109,9 @@ public class LoginResponse
 			{
 				// MiniJSON gives arrays as List<object>, so each element is cast to a dictionary
 				// one by one.
-				List<object> lastLoginsSubDic = lastLogins as List<object>;
+				List<object> lastLoginList = lastLogins as List<object>;
 				result.LastLoginedServers = new List<ServerInfo>();
-				foreach (var item in lastLoginsSubDic)
+				foreach (var item in lastLoginList)
 				{
 					Dictionary<string, object> serverInfoDic = item as Dictionary<string, object>;
 					ServerInfo ser = parseServerInfo(serverInfoDic);
@@ -123,9 +123,9 @@ public class LoginResponse
 			serListSubDic.TryGetValue("totalList", out totals);
 			if (totals != null)
 			{
-				List<object> totalsSubDic = totals as List<object>;
+				List<object> totalList = totals as List<object>;
 				result.TotalServerList = new List<ServerInfo>();
-				foreach (var item in totalsSubDic)
+				foreach (var item in totalList)
 				{
 					Dictionary<string, object> serverInfoDic = item as Dictionary<string, object>;
 					ServerInfo ser = parseServerInfo(serverInfoDic);
