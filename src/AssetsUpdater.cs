@@ -265,7 +265,7 @@ public class AssetsUpdater : MonoBehaviour
         {
             float delta_time = t - last_update_time;
             long delta_bytes = loadedSize - last_update_download_bytes;
-            download_speed_BPS = (long)((float)delta_bytes / delta_time);
+            download_speed_BPS = (long)(delta_bytes / delta_time);
 
             last_update_time = t;
             last_update_download_bytes = loadedSize;
@@ -603,7 +603,7 @@ public class AssetsUpdater : MonoBehaviour
                 res = null;
                 return false;
             }
-			string s = File.ReadAllText(localDir.FullName + "/version.json");
+			string s = File.ReadAllText(localDir.FullName + "/" + VERSION_FILENAME);
             Dictionary<string, object> versionInfo = MiniJSON.Json.Deserialize(s) as Dictionary<string, object>;
             localVersion = versionInfo["Version"].ToString();
             res = ParseFileDict(File.ReadAllText(localDir.FullName + "/filelist.txt"));
@@ -1300,7 +1300,7 @@ public class AssetsUpdater : MonoBehaviour
 		is_exit = false;
 		// 删除Filelist文件
 		File.Delete(localDir.FullName + "/filelist.txt");
-        File.Delete(localDir.FullName + "/version.json");
+        File.Delete(localDir.FullName + "/" + VERSION_FILENAME);
 		// 删除文件
 		foreach (FileChecksum filecm in deletedFilelist)
 		{
@@ -1656,7 +1656,7 @@ public class AssetsUpdater : MonoBehaviour
 			}
 		}
 		// 更新版本号
-		FileStream fs = File.Open(localDir.FullName + "/version.json", FileMode.Create, FileAccess.Write);
+		FileStream fs = File.Open(localDir.FullName + "/" + VERSION_FILENAME, FileMode.Create, FileAccess.Write);
         string s = string.Format("{{\"Version\": \"{0}\"}}", serverVersion);
         byte[] data = System.Text.Encoding.UTF8.GetBytes(s);
 		fs.Write(data, 0, data.Length);

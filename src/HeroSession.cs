@@ -105,8 +105,7 @@ public class HeroSession
 
 		task.eventResponse = (stream) => {
 			// The reply is a sequence of ItemView, the remaining counts of the items consumed.
-			ItemView[] list = stream.readSeq<ItemView>();
-			onSuc(list);
+			onSuc(stream.readSeq<ItemView>());
 			return;
 		};
 
@@ -164,8 +163,7 @@ public class HeroSession
 
 		task.eventResponse = (stream) => {
 			// The reply is a single int interval; its unit is decided by the server.
-			int p = stream.readInt();
-			onSuc(p);
+			onSuc(stream.readInt());
 			return;
 		};
 

@@ -98,8 +98,7 @@ public class ItemSession
         task.eventResponse = (stream) =>
         {
             // The reply lists the items the chests gave.
-            ItemView[] retList = stream.readSeq<ItemView>();
-            successCallback(retList);
+            successCallback(stream.readSeq<ItemView>());
             return;
         };
         GameSession.Instance.queueAsyncTask(task);

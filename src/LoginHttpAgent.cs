@@ -67,8 +67,7 @@ public class LoginHttpAgent
 			{
 				// The body is used as the login base; GetNotices splits off an optional "#tag"
 				// suffix.
-				string loginUrl = www.text;
-				sucCallback(loginUrl);
+				sucCallback(www.text);
 			}
 		}
 	}
@@ -140,8 +139,7 @@ public class LoginHttpAgent
 		byte[] bytes = Encoding.UTF8.GetBytes(source);
 		byte[] hash = MD5.Create().ComputeHash(bytes);
 		// Hex digest in lowercase without dashes, 32 characters for MD5.
-		string verifyStr = BitConverter.ToString(hash).Replace("-", string.Empty).ToLowerInvariant();
-		return verifyStr;
+		return BitConverter.ToString(hash).Replace("-", string.Empty).ToLowerInvariant();
 	}
 
 	public delegate void LoginSucHandler(string displayUserName,string account, string sessionID, List<ServerInfo> totalServerList, List<ServerInfo> lastLogined, bool active, string announcement);

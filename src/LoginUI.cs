@@ -83,7 +83,7 @@ public class LoginUI : MFUIFormBase
         btnLogin.OnTouchClick = OnBtnLogin;
 
         img_light = root.GetUI("img_light") as UEImageBox;
-        bool showLogo = ((AppConfig)AppConfig.Instance).GetBool("showLogo", false);
+        bool showLogo = AppConfig.Instance.GetBool("showLogo", false);
         if (!showLogo)
         {
             var cav = root.GetUI("cav_logo") as UECanvas;

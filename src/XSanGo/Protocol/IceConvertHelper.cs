@@ -33,9 +33,7 @@ using System.Collections.Generic;
 		if (data != null) {
 			foreach ( IntIntPair pair in data ) {
 				if ( ret.ContainsKey(pair.first) ) {
-					string values = ret[pair.first];
-					values += "," + pair.second;
-					ret[pair.first] = values;
+					ret[pair.first] += "," + pair.second;
 				}else {
 					ret.Add(pair.first,pair.second.ToString());
 				}

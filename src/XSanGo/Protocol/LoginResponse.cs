@@ -113,9 +113,7 @@ public class LoginResponse
 				result.LastLoginedServers = new List<ServerInfo>();
 				foreach (var item in lastLoginList)
 				{
-					Dictionary<string, object> serverInfoDic = item as Dictionary<string, object>;
-					ServerInfo ser = parseServerInfo(serverInfoDic);
-					result.LastLoginedServers.Add(ser);
+					result.LastLoginedServers.Add(parseServerInfo(item as Dictionary<string, object>));
 				}
 			}
 
@@ -127,9 +125,7 @@ public class LoginResponse
 				result.TotalServerList = new List<ServerInfo>();
 				foreach (var item in totalList)
 				{
-					Dictionary<string, object> serverInfoDic = item as Dictionary<string, object>;
-					ServerInfo ser = parseServerInfo(serverInfoDic);
-					result.TotalServerList.Add(ser);
+					result.TotalServerList.Add(parseServerInfo(item as Dictionary<string, object>));
 				}
 			}
 		}
