@@ -1,4 +1,4 @@
-// Game session (J9, J10, J11, J14) through GameSession, HeroSession and ItemSession against the stand-in game server.
+// Game session, hero and item requests, and the pause notifications, through GameSession, HeroSession and ItemSession against the stand-in game server.
 using System;
 using System.Collections.Generic;
 using com.XSanGo.Protocol;
@@ -46,7 +46,7 @@ public class GameSessionTests
     }
 
     [Fact]
-    public void J9_Connect_WithSelectToken_OpensFacetsAndLoadsData()
+    public void Connect_WithSelectToken_OpensFacetsAndLoadsData()
     {
         GameDataManager.Instance.Dispose();
         GameConfigManager.Instance.Dispose();
@@ -66,7 +66,7 @@ public class GameSessionTests
     }
 
     [Fact]
-    public void J10_HeroRequests_EachCallbackSeesItsReply()
+    public void HeroRequests_EachCallbackSeesItsReply()
     {
         Connect();
         HeroView hero = null;
@@ -107,7 +107,7 @@ public class GameSessionTests
     }
 
     [Fact]
-    public void J11_ItemRequests_TakeFromTheRoleItems_TooFewIsAnError()
+    public void ItemRequests_TakeFromTheRoleItems_TooFewIsAnError()
     {
         Connect();
         List<string> log = new List<string>();
@@ -127,7 +127,7 @@ public class GameSessionTests
     }
 
     [Fact]
-    public void J14_OnAppPause_SchedulesEachFixedTimeNotificationAtItsNextTime()
+    public void OnAppPause_SchedulesEachFixedTimeNotificationAtItsNextTime()
     {
         GameObject go = new GameObject("StateLogin");
         StateLogin state = go.AddComponent<StateLogin>();

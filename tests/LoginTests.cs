@@ -1,4 +1,4 @@
-// Login protocol (J3, J4, J5, J6, J8, J16) through LoginHttpAgent against the stand-in login server.
+// Login protocol (notices, sign-in, debug login, activation, select, the reply parsers) through LoginHttpAgent against the stand-in login server.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -81,7 +81,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J3_GetNotices_TakesAddressAndTagThenNotices()
+    public void GetNotices_TakesAddressAndTagThenNotices()
     {
         LoginHttpAgent.LoginUrl = null;
         LoginSession.Instance.Tag = null;
@@ -93,7 +93,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J4_SdkSignIn_ThenLogin_GivesAccountSessionServers_BadSignOrEmptyUserFail()
+    public void SdkSignIn_ThenLogin_GivesAccountSessionServers_BadSignOrEmptyUserFail()
     {
         Notices();
         string[] signed = null;
@@ -117,7 +117,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J5_TestLogin_UsesDevelopPath()
+    public void TestLogin_UsesDevelopPath()
     {
         Notices();
         Reply r = Run((ok, fail) => LoginHttpAgent.TestLogin(ok, fail));
@@ -127,7 +127,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J6_AccountNeedingCode_BadCodeRefused_GoodCodeActivates()
+    public void AccountNeedingCode_BadCodeRefused_GoodCodeActivates()
     {
         Notices();
         Reply r = Login("newbie3");
@@ -139,7 +139,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J8_Select_GivesToken_RemembersServer_DisabledAndUnknownSessionFail()
+    public void Select_GivesToken_RemembersServer_DisabledAndUnknownSessionFail()
     {
         Notices();
         Reply r = Login("player8");
@@ -172,7 +172,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J16_ParserRules()
+    public void ParserRules()
     {
         Assert.Throws<KeyNotFoundException>(() => LoginResponse.ParseFromJson("{\"errorMsg\":\"\",\"sessionId\":\"s\"}"));
         LoginResponse err = LoginResponse.ParseFromJsonMini("{\"errorMsg\":\"no\",\"account\":\"a\",\"active\":true}");

@@ -1,4 +1,4 @@
-// Lua (J15, and J11's useItemForLua from Lua) through XSanguoLuaEngine and the generated Lua_MFSDKWrapper binder.
+// Lua (the SDK wrapper, and ItemSession.useItemForLua from Lua) through XSanguoLuaEngine and the generated Lua_MFSDKWrapper binder.
 using SLua;
 using Xunit;
 using XSanGo.Protocol;
@@ -14,7 +14,7 @@ public class LuaTests
     }
 
     [Fact]
-    public void J15_SdkWrapperFromLua_MembersAndLoginCallback()
+    public void SdkWrapperFromLua_MembersAndLoginCallback()
     {
         LuaTable r = Run(@"
 MFSDKWrapper.CreateInstance()
@@ -44,7 +44,7 @@ return r");
     }
 
     [Fact]
-    public void J15_LuaErrors_DotCallAndReadOnlyPropertyFailInPcall()
+    public void LuaErrors_DotCallAndReadOnlyPropertyFailInPcall()
     {
         LuaTable r = Run(@"
 MFSDKWrapper.CreateInstance()
@@ -59,7 +59,7 @@ return r");
     }
 
     [Fact]
-    public void J11_UseItemForLua_RunsLuaCallbackOnAnswer_NilAllowed_RefusalSkipsIt()
+    public void UseItemForLua_RunsLuaCallbackOnAnswer_NilAllowed_RefusalSkipsIt()
     {
         TestHost.EnsureServer();
         Singleton<PreloadSqlitData>.GetInstance();

@@ -1,4 +1,4 @@
-// Asset update from the stand-in CDN (J1, AssetsUpdater's statics of J16), the start (J2), entering the game (J8), the version re-check (J17).
+// Asset update from the stand-in CDN and AssetsUpdater's statics, the start, entering the game, the version re-check.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -67,7 +67,7 @@ public class UpdateTests : IDisposable
     }
 
     [Fact]
-    public void J1_FullUpdate_FilesLand_SecondCheckFetchesNothing()
+    public void FullUpdate_FilesLand_SecondCheckFetchesNothing()
     {
         string dir = TempDir();
         AssetsUpdater u = Update(Cdn, dir);
@@ -85,7 +85,7 @@ public class UpdateTests : IDisposable
     }
 
     [Fact]
-    public void J1_Errors_TooOldNoServerBadMd5_PartialFileResumed()
+    public void Errors_TooOldNoServerBadMd5_PartialFileResumed()
     {
         string tooOld = CdnCase("tooold", "version.json", "{\"Version\":\"1.0.1\",\"MinAppVersion\":\"9.0.0\"}");
         Assert.Equal(AssetsUpdater.ErrorCode.ErrorTooOld, Update(tooOld, TempDir()).errorCode);
@@ -114,7 +114,7 @@ public class UpdateTests : IDisposable
     }
 
     [Fact]
-    public void J16_UpdaterStatics()
+    public void UpdaterStatics()
     {
         Assert.Equal("1.5KB", AssetsUpdater.FileSizeText(1536));
         Assert.Equal("http://h/cdn/a%20b/c.txt", AssetsUpdater.GetRemoteFileUrl("http://h/cdn/", "a b/c.txt"));
@@ -146,7 +146,7 @@ public class UpdateTests : IDisposable
     }
 
     [Fact]
-    public void J2_StartUpdatesThenEntersLoginWithForm()
+    public void StartUpdatesThenEntersLoginWithForm()
     {
         string data = Start();
         Assert.True(File.Exists(Path.Combine(data, "assets", "data", "notice.txt")));
@@ -156,7 +156,7 @@ public class UpdateTests : IDisposable
     }
 
     [Fact]
-    public void J8_EnterTap_ConnectsThenStateMainLoading()
+    public void EnterTap_ConnectsThenStateMainLoading()
     {
         SignedIn();
         Assert.True(Stage.Tap("btn_jinru"));
@@ -165,7 +165,7 @@ public class UpdateTests : IDisposable
     }
 
     [Fact]
-    public void J17_VersionDiffersAfterAMinute_LoadingStopsWithRestartPopup()
+    public void VersionDiffersAfterAMinute_LoadingStopsWithRestartPopup()
     {
         string data = SignedIn();
         File.WriteAllText(Path.Combine(data, "assets", "version.json"), "{\"Version\": \"1.0.0\"}");
