@@ -23,15 +23,15 @@ namespace CommonUI.Display.Text
                 int lines = 0;
                 foreach (string line in Text.Split('\n'))
                 {
-                    float w = 0;
-                    int n = 1;
+                    float lineWidth = 0;
+                    int rows = 1;
                     foreach (char c in line)
                     {
                         float cw = c >= 0x2E80 ? FONT_SIZE : FONT_SIZE / 2;
-                        if (w + cw > width && w > 0) { n++; w = 0; }
-                        w += cw;
+                        if (lineWidth + cw > width && lineWidth > 0) { rows++; lineWidth = 0; }
+                        lineWidth += cw;
                     }
-                    lines += n;
+                    lines += rows;
                 }
                 return lines * LINE_HEIGHT;
             }

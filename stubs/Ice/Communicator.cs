@@ -12,7 +12,8 @@ namespace Ice
         public ObjectPrx stringToProxy(string str)
         {
             int colon = str.IndexOf(':');
-            Connection con = new Connection(Endpoint(str.Substring(colon + 1), "-h"), int.Parse(Endpoint(str.Substring(colon + 1), "-p")));
+            string endpoints = str.Substring(colon + 1);
+            Connection con = new Connection(OptionValue(endpoints, "-h"), int.Parse(OptionValue(endpoints, "-p")));
             lock (connections) connections.Add(con);
             return new ObjectPrx { connection = con, identity = str.Substring(0, colon), facet = "" };
         }
@@ -20,7 +21,7 @@ namespace Ice
         /// <summary>endpoints: "tcp -h host -p port".</summary>
         public ObjectAdapter createObjectAdapterWithEndpoints(string name, string endpoints)
         {
-            return new ObjectAdapter(Endpoint(endpoints, "-h"), int.Parse(Endpoint(endpoints, "-p")));
+            return new ObjectAdapter(OptionValue(endpoints, "-h"), int.Parse(OptionValue(endpoints, "-p")));
         }
 
         public void destroy()
@@ -29,9 +30,9 @@ namespace Ice
         }
 
         /// <summary>The word after option in "tcp -h host -p port".</summary>
-        static string Endpoint(string endpoint, string option)
+        static string OptionValue(string endpoints, string option)
         {
-            string[] words = endpoint.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            string[] words = endpoints.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             return words[Array.IndexOf(words, option) + 1];
         }
     }

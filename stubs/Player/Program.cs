@@ -18,14 +18,14 @@ public static class Program
 
     static void Run(string line)
     {
-        string[] w = line.Trim().Split(' ', 3);
+        string[] words = line.Trim().Split(' ', 3);
         bool ok = true;
-        switch (w[0])
+        switch (words[0])
         {
-            case "tap": ok = w.Length > 1 && UIStage.Instance.Tap(w[1]); break;
-            case "type": ok = w.Length > 1 && UIStage.Instance.TypeText(w[1], w.Length > 2 ? w[2] : ""); break;
+            case "tap": ok = words.Length > 1 && UIStage.Instance.Tap(words[1]); break;
+            case "type": ok = words.Length > 1 && UIStage.Instance.TypeText(words[1], words.Length > 2 ? words[2] : ""); break;
             case "key":
-                ok = Enum.TryParse(w.Length > 1 ? w[1] : "", true, out KeyCode k) && k != KeyCode.None;
+                ok = Enum.TryParse(words.Length > 1 ? words[1] : "", true, out KeyCode k) && k != KeyCode.None;
                 if (ok) Host.PressKey(k);
                 break;
             case "pause": Host.Pause(true); break;

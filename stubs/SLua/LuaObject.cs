@@ -64,9 +64,9 @@ namespace SLua
 		/// <summary>A method named after the C# function; a "_s" suffix makes it static.</summary>
 		public static void addMember(IntPtr l, LuaCSFunction f)
 		{
-			string n = f.Method.Name;
-			bool s = n.EndsWith("_s");
-			reg.Add((s ? n.Substring(0, n.Length - 2) : n, f, null, s ? 3 : 0));
+			string name = f.Method.Name;
+			bool isStatic = name.EndsWith("_s");
+			reg.Add((isStatic ? name.Substring(0, name.Length - 2) : name, f, null, isStatic ? 3 : 0));
 		}
 
 		public static void addMember(IntPtr l, string name, LuaCSFunction get, LuaCSFunction set, bool instance)

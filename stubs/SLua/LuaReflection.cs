@@ -48,7 +48,7 @@ namespace SLua
 			return 1;
 		}
 
-		static object self(Lua L, out Type t, out BindingFlags flags)
+		static object Receiver(Lua L, out Type t, out BindingFlags flags)
 		{
 			object o = LuaObject.target(L, 1);
 			ClassRef c = o as ClassRef;
@@ -67,7 +67,7 @@ namespace SLua
 			Lua L = Lua.FromIntPtr(l);
 			Type t;
 			BindingFlags bf;
-			object o = self(L, out t, out bf);
+			object o = Receiver(L, out t, out bf);
 			if (L.Type(2) == LuaType.Number)
 			{
 				LuaObject.push(L, ((IList)o)[(int)L.ToInteger(2)]);
@@ -89,7 +89,7 @@ namespace SLua
 			Lua L = Lua.FromIntPtr(l);
 			Type t;
 			BindingFlags bf;
-			object o = self(L, out t, out bf);
+			object o = Receiver(L, out t, out bf);
 			string k = L.ToString(2, false);
 			PropertyInfo p = property(t, k, bf);
 			FieldInfo f = t.GetField(k, bf);
@@ -117,7 +117,7 @@ namespace SLua
 			if (methods.TryGetValue(key, out fn)) return fn;
 			MethodBase[] ms = t.GetMethods(bf).Where(m => m.Name == name).ToArray();
 			bool isStatic = (bf & BindingFlags.Static) != 0;
-			return methods[key] = ms.Length == 0 ? null : (LuaCSFunction)(l => invoke(Lua.FromIntPtr(l), ms, isStatic ? null : LuaObject.checkSelf(l), isStatic ? 1 : 2));
+			return methods[key] = ms.Length == 0 ? null : l => invoke(Lua.FromIntPtr(l), ms, isStatic ? null : LuaObject.checkSelf(l), isStatic ? 1 : 2);
 		}
 
 		/// <summary>Calls the first overload whose parameters the Lua arguments from slot first fit.</summary>

@@ -1,5 +1,4 @@
 // Stand-in for the game server: the role object at "role" on TCP (Ice stand-in), with its "hero" and "item" facets and a small in-memory state per account.
-using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using com.XSanGo.Protocol;

@@ -9,6 +9,7 @@ using System.Text;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using MiniJSON;
+using XSangoCommon.Zone;
 
 public static class LoginServer
 {
@@ -106,7 +107,7 @@ public static class LoginServer
         if (!sessions.TryGetValue(form["sessionId"].ToString(), out account)) return Selected(false, "timeout");
         Dictionary<string, object> server = Servers.Cast<Dictionary<string, object>>().FirstOrDefault(s => s["id"].ToString() == form["serverId"]);
         if (server == null) return Selected(false, "服务器不存在");
-        if ((long)server["state"] == 3) return Selected(false, "服务器维护中");
+        if ((long)server["state"] == (long)ServerState.DISABLED) return Selected(false, "服务器维护中");
         string token = Guid.NewGuid().ToString("N");
         Tokens[token] = account;
         lastServer[account] = (long)server["id"];

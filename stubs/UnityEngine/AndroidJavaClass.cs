@@ -31,7 +31,7 @@ namespace UnityEngine
                     return new DriveInfo(Application.persistentDataPath).AvailableFreeSpace;
                 case "getSignMD5":
                     string exe = (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).Location;
-                    return Convert.ToHexString(MD5.HashData(File.ReadAllBytes(exe))).ToLowerInvariant();
+                    return Convert.ToHexStringLower(MD5.HashData(File.ReadAllBytes(exe)));
                 case "clearNotifications":
                     ScheduledNotifications.Clear();
                     return null;
